@@ -80,6 +80,9 @@ public class game_handling : MonoBehaviour
 
     public GameObject loading_pannel;
 
+    // The page that InternetButtonHandling fetches to tell whether there is a connection.
+    public string check_url = "https://www.google.com";
+
     private void Start()
     {
         fail = false;
@@ -430,5 +433,9 @@ public class game_handling : MonoBehaviour
 
     public void InternetButtonHandling()
     {
+        // No answer means no connection, so the rewarded video can't load and only the reset is offered.
+        bool online = GetHtmlFromUri(check_url) != string.Empty;
+        SurviveVideoButton.SetActive(online);
+        ResetButton.SetActive(!online);
     }
 }
