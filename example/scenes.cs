@@ -16,7 +16,6 @@ public static class scenes
 
     private static void Main(string[] args)
     {
-        Time.deltaTime = 0.25f;
         bool running = load(args[0]);
         string line;
         while (running && (line = Console.ReadLine()) != null)
@@ -85,6 +84,7 @@ public static class scenes
 
     public static void frames(int count)
     {
+        Time.deltaTime = 0.25f;
         for (int i = 0; i < count; i++)
         {
             // The menu's loading bar animation fills the bar over the first frames.
