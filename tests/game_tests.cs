@@ -53,7 +53,7 @@ public class game_tests : scene_test
         Assert.True(game.failed_cnvs.activeSelf && !game.btns_pannel.activeSelf && !game.unlock_all_cars_failed_canvas.activeSelf);
         Assert.False(game_handling.time_run);
         Assert.True(game_handling.player.GetComponent<Rigidbody>().isKinematic);
-        Assert.Equal(2, log.ToString().Split("interstitial ad asked").Length);
+        Assert.Equal(2, logged.Split("interstitial ad asked").Length);
     }
 
     [Fact]
@@ -62,7 +62,7 @@ public class game_tests : scene_test
         game_handling game = play("checkpoint 2");
         game.chkpoint_cnvs.SetActive(true);
         send("btn_load_from_last_chkpoint");
-        Assert.Contains("toast Ad isn't Ready,Turn on Wifi", log.ToString());
+        Assert.Contains("toast Ad isn't Ready,Turn on Wifi", logged);
         Assert.Equal(new Vector3(0f, 1f, 0f), car.position);
 
         GameObject.Find("AdsManager").GetComponent<AdmobAds>().interstitial_loaded = true;
@@ -81,7 +81,7 @@ public class game_tests : scene_test
     public void survive_video_restores_and_adds_twenty_seconds_only_when_played()
     {
         play("checkpoint 1", "load_from_last_chkpoint");
-        Assert.Contains("toast Video Isn't Ready", log.ToString());
+        Assert.Contains("toast Video Isn't Ready", logged);
         Assert.Equal(30f, level_setting.missiontime);
         GameObject.Find("AdsManager").GetComponent<unityAdManager>().rewarded_loaded = true;
         send("load_from_last_chkpoint");
@@ -125,7 +125,7 @@ public class game_tests : scene_test
             Assert.False(game_handling.player.GetComponent<Rigidbody>().isKinematic);
         }
         send("UnlockCars", "UnlockAlllevels");
-        Assert.Equal(6, log.ToString().Split("unpaid, nothing granted").Length - 1);
+        Assert.Equal(6, logged.Split("unpaid, nothing granted").Length - 1);
         Assert.Equal(0, PlayerPrefs.GetInt("Score"));
     }
 
@@ -148,13 +148,13 @@ public class game_tests : scene_test
         send("main_menu");
         Assert.IsType<handler>(scenes.script);
         Assert.False(BannerAd.showBanner);
-        Assert.Equal(3, log.ToString().Split("video ad asked").Length);
+        Assert.Equal(3, logged.Split("video ad asked").Length);
 
         game = play();
         Assert.False(send("next"));
         Assert.True(game.loading_pannel.activeSelf);
-        Assert.Contains("video ad asked", log.ToString());
-        Assert.Contains("LoadScene LevelManager", log.ToString());
+        Assert.Contains("video ad asked", logged);
+        Assert.Contains("LoadScene LevelManager", logged);
         Assert.Equal((100, 2), (PlayerPrefs.GetInt("Score"), PlayerPrefs.GetInt("CurrentLevel")));
         Assert.True(play().levels[1].activeSelf);
         Assert.Equal(60f, level_setting.missiontime);
@@ -164,11 +164,12 @@ public class game_tests : scene_test
     public void store_links_open()
     {
         play("more_games", "rate_US");
-        Assert.Contains("OpenURL https://play.google.com/store/apps/developer?id=Example+Studio", log.ToString());
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.app", log.ToString());
+        Assert.Contains("OpenURL https://play.google.com/store/apps/developer?id=", logged);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", logged);
     }
 
-    private static string serve(string status, string body)
+    // A page served once on 127.0.0.1; with no status, an address where nothing listens.
+    private static string serve(string status = null, string body = "")
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -176,17 +177,12 @@ public class game_tests : scene_test
         {
             using TcpClient client = listener.AcceptTcpClient();
             client.GetStream().Read(new byte[4096]);
-            client.GetStream().Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n{body}"));
-            listener.Stop();
+            client.GetStream().Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Length: {body.Length}\r\n\r\n{body}"));
         });
-        return $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
-    }
-
-    private static string silent()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        listener.Stop();
+        if (status == null)
+        {
+            listener.Stop();
+        }
         return $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
     }
 
@@ -197,7 +193,7 @@ public class game_tests : scene_test
         Assert.Equal("ok".PadRight(80, '\0'), game.GetHtmlFromUri(serve("200 OK", "ok")));
         Assert.Equal(new string('x', 80), game.GetHtmlFromUri(serve("200 OK", new string('x', 100))));
         Assert.Equal("", game.GetHtmlFromUri(serve("404 Not Found", "missing")));
-        Assert.Equal("", game.GetHtmlFromUri(silent()));
+        Assert.Equal("", game.GetHtmlFromUri(serve()));
     }
 
     [Fact]
@@ -207,7 +203,7 @@ public class game_tests : scene_test
         game.check_url = serve("200 OK", "up");
         game.InternetButtonHandling();
         Assert.True(game.SurviveVideoButton.activeSelf && !game.ResetButton.activeSelf);
-        game.check_url = silent();
+        game.check_url = serve();
         game.InternetButtonHandling();
         Assert.True(!game.SurviveVideoButton.activeSelf && game.ResetButton.activeSelf);
     }

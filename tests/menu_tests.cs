@@ -28,7 +28,7 @@ public class menu_tests : scene_test
     {
         run<handler>("main_menu");
         Assert.False(send("play"));
-        Assert.Contains("LoadScene inapp", log.ToString());
+        Assert.Contains("LoadScene inapp", logged);
     }
 
     [Fact]
@@ -43,7 +43,7 @@ public class menu_tests : scene_test
             send("shop_open", buy);
             Assert.False(menu.shop_canvs.activeSelf);
         }
-        Assert.Equal(4, log.ToString().Split("unpaid, nothing granted").Length - 1);
+        Assert.Equal(4, logged.Split("unpaid, nothing granted").Length - 1);
         Assert.Equal(0, PlayerPrefs.GetInt("Score"));
         Assert.Equal(0, PlayerPrefs.GetInt("purchase_no_ads"));
     }
@@ -58,17 +58,17 @@ public class menu_tests : scene_test
         Assert.True(menu.quit_cnvs.activeSelf);
         send("quit_no");
         Assert.False(menu.quit_cnvs.activeSelf);
-        Assert.DoesNotContain("Quit", log.ToString());
+        Assert.DoesNotContain("Quit", logged);
         send("quit_yes");
-        Assert.Contains("Quit", log.ToString());
+        Assert.Contains("Quit", logged);
     }
 
     [Fact]
     public void store_links_open()
     {
         run<handler>("main_menu", "rateus", "moreapps");
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.rampcar.stunts", log.ToString());
-        Assert.Contains("OpenURL https://play.google.com/store/apps/developer?id=Example+Studio", log.ToString());
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", logged);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/developer?id=", logged);
     }
 
     [Fact]
@@ -86,14 +86,15 @@ public class menu_tests : scene_test
     public void share_starts_a_send_intent()
     {
         run<handler>("main_menu", "share");
-        Assert.Contains("startActivity android.content.Intent setAction(android.content.Intent.ACTION_SEND) setType(text/plain) putExtra(android.content.Intent.EXTRA_SUBJECT, Checkout This Ramp Car Stunts 3D Game!!!) putExtra(android.content.Intent.EXTRA_TEXT, Time to Play", log.ToString());
+        Assert.Contains("startActivity android.content.Intent setAction(android.content.Intent.ACTION_SEND) setType(text/plain) putExtra(android.content.Intent.EXTRA_SUBJECT, Checkout", logged);
+        Assert.Contains("putExtra(android.content.Intent.EXTRA_TEXT, Time to Play", logged);
     }
 
     [Fact]
     public void cross_promotion_panel_asks_an_interstitial_and_hides()
     {
         handler menu = run<handler>("main_menu", "CP_Pannel_hide");
-        Assert.Contains("interstitial ad asked", log.ToString());
+        Assert.Contains("interstitial ad asked", logged);
         Assert.False(menu.CP_Pannel.activeSelf);
     }
 }

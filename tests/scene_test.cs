@@ -13,6 +13,8 @@ public abstract class scene_test
 {
     protected StringWriter log;
 
+    protected string logged => log.ToString();
+
     protected scene_test()
     {
         PlayerPrefs.DeleteAll();
