@@ -20,7 +20,7 @@ public static class scenes
         string line;
         while (running && (line = Console.ReadLine()) != null)
         {
-            running = command(line.Trim());
+            running = command(line);
         }
     }
 
@@ -82,7 +82,7 @@ public static class scenes
         return true;
     }
 
-    public static void frames(int count)
+    private static void frames(int count)
     {
         Time.deltaTime = 0.25f;
         for (int i = 0; i < count; i++)
@@ -101,7 +101,7 @@ public static class scenes
     /// <summary>
     /// Drives the car through checkpoint number (1-based) of the level in play.
     /// </summary>
-    public static void checkpoint(int number)
+    private static void checkpoint(int number)
     {
         chk_point point = GameObject.scene.Select(g => g.GetComponent<chk_point>()).Where(c => c != null && c.gameObject.activeInHierarchy).ElementAt(number - 1);
         point.gameObject.SendMessage("OnTriggerEnter", game_handling.player.GetComponent<Collider>());
