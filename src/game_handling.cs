@@ -141,7 +141,7 @@ public class game_handling : MonoBehaviour
             }
             if (PlayerPrefs.GetInt("purchaseallcars") == 1)
             {
-                unlock_all_cars_failed_canvas.SetActive(value: false);
+                unlock_all_cars_failed_canvas.SetActive(false);
             }
             // Freezes the car by making it kinematic rather than by changing Time.timeScale.
             GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = true;
@@ -155,21 +155,21 @@ public class game_handling : MonoBehaviour
             time_run = true;
             // The wheel collider object is off while the car is moved and back on afterwards. Keep
             // the SetActive(true) last so the wheels are never left disabled.
-            wheel_coliders.SetActive(value: false);
+            wheel_coliders.SetActive(false);
             player.transform.position = chk_point.tempPosition;
             // The checkpoint rotation is stored as Euler angles.
             player.transform.rotation = Quaternion.Euler(chk_point.tempRotation);
-            chkpoint_cnvs.SetActive(value: false);
-            wheel_coliders.SetActive(value: true);
+            chkpoint_cnvs.SetActive(false);
+            wheel_coliders.SetActive(true);
         }
         else if (PlayerPrefs.GetInt("purchase_no_ads", 0) != 0)
         {
             time_run = true;
-            wheel_coliders.SetActive(value: false);
+            wheel_coliders.SetActive(false);
             player.transform.position = chk_point.tempPosition;
             player.transform.rotation = Quaternion.Euler(chk_point.tempRotation);
-            chkpoint_cnvs.SetActive(value: false);
-            wheel_coliders.SetActive(value: true);
+            chkpoint_cnvs.SetActive(false);
+            wheel_coliders.SetActive(true);
         }
         else
         {
@@ -182,11 +182,11 @@ public class game_handling : MonoBehaviour
         if (GameObject.Find("AdsManager").GetComponent<unityAdManager>().ShowRewardedAd())
         {
             time_run = true;
-            wheel_coliders.SetActive(value: false);
+            wheel_coliders.SetActive(false);
             player.transform.position = chk_point.tempPosition;
             player.transform.rotation = Quaternion.Euler(chk_point.tempRotation);
-            chkpoint_cnvs.SetActive(value: false);
-            wheel_coliders.SetActive(value: true);
+            chkpoint_cnvs.SetActive(false);
+            wheel_coliders.SetActive(true);
             // The rewarded-video restore also gives 20 extra seconds on the mission clock.
             level_setting.missiontime += 20f;
         }
@@ -199,11 +199,11 @@ public class game_handling : MonoBehaviour
     public void skip_video()
     {
         failed_cnvs_totalscore.text = PlayerPrefs.GetInt("Score").ToString();
-        chkpoint_cnvs.SetActive(value: false);
-        failed_cnvs.SetActive(value: true);
+        chkpoint_cnvs.SetActive(false);
+        failed_cnvs.SetActive(true);
         if (PlayerPrefs.GetInt("purchase_no_ads", 0) == 1)
         {
-            unlock_all_cars_failed_canvas.SetActive(value: false);
+            unlock_all_cars_failed_canvas.SetActive(false);
         }
         time_run = false;
     }
@@ -211,7 +211,7 @@ public class game_handling : MonoBehaviour
     public void restart()
     {
         GameObject.Find("AdsManager").GetComponent<unityAdManager>().ShowAd();
-        loading_pannel.SetActive(value: true);
+        loading_pannel.SetActive(true);
         // LoadScene finishes loading on a later frame, so the loading panel shown just before it
         // stays up until the switch.
         SceneManager.LoadScene("main_scene");
@@ -221,7 +221,7 @@ public class game_handling : MonoBehaviour
     {
         GameObject.Find("AdsManager").GetComponent<unityAdManager>().ShowAd();
         BannerAd.showBanner = false;
-        loading_pannel.SetActive(value: true);
+        loading_pannel.SetActive(true);
         SceneManager.LoadScene("main_menu");
     }
 
@@ -229,7 +229,7 @@ public class game_handling : MonoBehaviour
     {
         GameObject.Find("AdsManager").GetComponent<unityAdManager>().ShowAd();
         LevelManager.LevelCompleted();
-        loading_pannel.SetActive(value: true);
+        loading_pannel.SetActive(true);
         SceneManager.LoadScene("LevelManager");
         // Still runs because the scene load is not immediate.
         Time.timeScale = 1f;
@@ -237,14 +237,14 @@ public class game_handling : MonoBehaviour
 
     public void failed()
     {
-        failed_cnvs.SetActive(value: true);
+        failed_cnvs.SetActive(true);
         GameObject.Find("AdsManager").GetComponent<AdmobAds>().onclick();
         if (PlayerPrefs.GetInt("purchase_no_ads", 0) == 1)
         {
-            unlock_all_cars_failed_canvas.SetActive(value: false);
+            unlock_all_cars_failed_canvas.SetActive(false);
         }
         // Hides the in-play buttons so they can't be used on the failed screen.
-        btns_pannel.SetActive(value: false);
+        btns_pannel.SetActive(false);
         failed_cnvs_totalscore.text = PlayerPrefs.GetInt("Score").ToString();
         // Stops the countdown in convertToHHMMSS.
         time_run = false;
@@ -253,12 +253,12 @@ public class game_handling : MonoBehaviour
     public void pause()
     {
         time_run = false;
-        puse_btn.SetActive(value: false);
-        Pause_cnvas.SetActive(value: true);
-        btns_pannel.SetActive(value: false);
+        puse_btn.SetActive(false);
+        Pause_cnvas.SetActive(true);
+        btns_pannel.SetActive(false);
         if (PlayerPrefs.GetInt("purchaseallcars") == 1)
         {
-            unlock_all_car_pause_canvas.SetActive(value: false);
+            unlock_all_car_pause_canvas.SetActive(false);
         }
         // A paused car is frozen by making it kinematic. resume() undoes this.
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = true;
@@ -270,21 +270,21 @@ public class game_handling : MonoBehaviour
         Time.timeScale = 1f;
         time_run = true;
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
-        Pause_cnvas.SetActive(value: false);
-        puse_btn.SetActive(value: true);
-        btns_pannel.SetActive(value: true);
+        Pause_cnvas.SetActive(false);
+        puse_btn.SetActive(true);
+        btns_pannel.SetActive(true);
     }
 
     public void get_coins()
     {
-        shop_canvs.SetActive(value: true);
+        shop_canvs.SetActive(true);
         time_run = false;
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = true;
     }
 
     public void cross()
     {
-        shop_canvs.SetActive(value: false);
+        shop_canvs.SetActive(false);
         time_run = true;
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
         Time.timeScale = 1f;
@@ -292,21 +292,21 @@ public class game_handling : MonoBehaviour
 
     public void seting_on()
     {
-        setting_cnvs.SetActive(value: true);
-        cros.SetActive(value: true);
-        steer.SetActive(value: true);
-        arrow.SetActive(value: true);
+        setting_cnvs.SetActive(true);
+        cros.SetActive(true);
+        steer.SetActive(true);
+        arrow.SetActive(true);
         time_run = false;
     }
 
     public void setting_off()
     {
         Time.timeScale = 1f;
-        setting_cnvs.SetActive(value: false);
+        setting_cnvs.SetActive(false);
         time_run = true;
-        cros.SetActive(value: false);
-        steer.SetActive(value: false);
-        arrow.SetActive(value: false);
+        cros.SetActive(false);
+        steer.SetActive(false);
+        arrow.SetActive(false);
     }
 
     public void more_games()
@@ -322,7 +322,7 @@ public class game_handling : MonoBehaviour
     public void shop_get_10()
     {
         GameObject.Find("PurchaserGameObject").GetComponent<Purchaser>().BUY_10k_GOLD();
-        shop_canvs.SetActive(value: false);
+        shop_canvs.SetActive(false);
         // Play resumes as soon as the purchase is started, the same as closing the shop with
         // cross().
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
@@ -332,7 +332,7 @@ public class game_handling : MonoBehaviour
     public void shop_get_50()
     {
         GameObject.Find("PurchaserGameObject").GetComponent<Purchaser>().BUY_50k_GOLD();
-        shop_canvs.SetActive(value: false);
+        shop_canvs.SetActive(false);
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
         time_run = true;
     }
@@ -340,7 +340,7 @@ public class game_handling : MonoBehaviour
     public void shop_get_100()
     {
         GameObject.Find("PurchaserGameObject").GetComponent<Purchaser>().BUY_100k_GOLD();
-        shop_canvs.SetActive(value: false);
+        shop_canvs.SetActive(false);
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
         time_run = true;
     }
@@ -348,7 +348,7 @@ public class game_handling : MonoBehaviour
     public void NOAds()
     {
         GameObject.Find("PurchaserGameObject").GetComponent<Purchaser>().BUY_NO_ADS();
-        shop_canvs.SetActive(value: false);
+        shop_canvs.SetActive(false);
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody>().isKinematic = false;
         time_run = true;
     }
