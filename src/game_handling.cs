@@ -377,13 +377,13 @@ public class game_handling : MonoBehaviour
         sec = Mathf.FloorToInt(level_setting.missiontime);
         // Example: 125.7 seconds gives 5.7 here, 2 minutes and 0 hours, shown as "02:05" since the
         // uint cast drops the fraction. The hour part appears only from 3600 seconds up.
-        float num = seconds % 60f;
-        float num2 = Mathf.Floor(seconds % 3600f / 60f);
-        float num3 = Mathf.Floor(seconds / 3600f);
-        string text = ((num3 == 0f) ? string.Empty : (doubleDigitFormat((uint)num3) + ":"));
-        string text2 = ((num2 > 0f) ? doubleDigitFormat((uint)num2) : "00");
-        string text3 = ((!(num > 0f)) ? ":00" : (":" + doubleDigitFormat((uint)num)));
-        return text + text2 + text3;
+        float secondsPart = seconds % 60f;
+        float minutes = Mathf.Floor(seconds % 3600f / 60f);
+        float hours = Mathf.Floor(seconds / 3600f);
+        string hoursText = hours == 0f ? string.Empty : doubleDigitFormat((uint)hours) + ":";
+        string minutesText = minutes > 0f ? doubleDigitFormat((uint)minutes) : "00";
+        string secondsText = secondsPart > 0f ? ":" + doubleDigitFormat((uint)secondsPart) : ":00";
+        return hoursText + minutesText + secondsText;
     }
 
     private string doubleDigitFormat(uint value)
@@ -398,7 +398,7 @@ public class game_handling : MonoBehaviour
 
     public string GetHtmlFromUri(string resource)
     {
-        string text = string.Empty;
+        string html = string.Empty;
         // Any exception, including a failed request, returns an empty string through the catch.
         HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(resource);
         try
@@ -410,15 +410,14 @@ public class game_handling : MonoBehaviour
                 {
                     using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
                     {
-                        char[] array = new char[80];
+                        char[] buffer = new char[80];
                         // A single read of at most 80 characters. Slots the read does not fill
                         // stay '\0' and are still appended, so the result is always 80 characters
                         // long.
-                        streamReader.Read(array, 0, array.Length);
-                        char[] array2 = array;
-                        foreach (char c in array2)
+                        streamReader.Read(buffer, 0, buffer.Length);
+                        foreach (char c in buffer)
                         {
-                            text += c;
+                            html += c;
                         }
                     }
                 }
@@ -428,7 +427,7 @@ public class game_handling : MonoBehaviour
         {
             return string.Empty;
         }
-        return text;
+        return html;
     }
 
     public void InternetButtonHandling()
