@@ -398,7 +398,7 @@ public class game_handling : MonoBehaviour
 
     public string GetHtmlFromUri(string resource)
     {
-        string html = string.Empty;
+        string text = string.Empty;
         // Any exception, including a failed request, returns an empty string through the catch.
         HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(resource);
         try
@@ -417,7 +417,7 @@ public class game_handling : MonoBehaviour
                         streamReader.Read(buffer, 0, buffer.Length);
                         foreach (char c in buffer)
                         {
-                            html += c;
+                            text += c;
                         }
                     }
                 }
@@ -427,7 +427,7 @@ public class game_handling : MonoBehaviour
         {
             return string.Empty;
         }
-        return html;
+        return text;
     }
 
     public void InternetButtonHandling()
